@@ -113,7 +113,7 @@ public class PlayerController
                 {
                     if (poems[i].level <= difficultyTestRange[1] && poems[i].level >= difficultyTestRange[0])
                     {
-                        if (poems[i].style == PoemStyleEnum.绝句 || poems[i].juejuEquivalent == true)
+                        if (poems[i].style == StyleEnum.绝句 || poems[i].juejuEquivalent == true)
                         {
                             bool flag = true;
                             for (int j = 0; j < gameManager.usedPoems.Count; j++)
@@ -165,7 +165,7 @@ public class PlayerController
                                 ok = false;
                             }
                         }
-                    } while (!ok || poems[no].level > difficultyTestRange[1] || poems[no].level < difficultyTestRange[0] || (poems[no].style != PoemStyleEnum.绝句 && poems[no].juejuEquivalent == false));
+                    } while (!ok || poems[no].level > difficultyTestRange[1] || poems[no].level < difficultyTestRange[0] || (poems[no].style != StyleEnum.绝句 && poems[no].juejuEquivalent == false));
 
                     currentPoemNo = no;
                     // The player's own list records the pick, but the shared gameManager.usedPoems
@@ -200,7 +200,7 @@ public class PlayerController
                 {
                     if (poems[i].bubianGrade <= gameManager.twoPlayerGrade && poems[i].bubianGrade != 0)
                     {
-                        if (poems[i].style == PoemStyleEnum.绝句 || poems[i].juejuEquivalent == true)
+                        if (poems[i].style == StyleEnum.绝句 || poems[i].juejuEquivalent == true)
                         {
                             bool flag = true;
                             for (int j = 0; j < gameManager.usedPoems.Count; j++)
@@ -246,7 +246,7 @@ public class PlayerController
                                 ok = false;
                             }
                         }
-                    } while (!ok || poems[no].bubianGrade == 0 || poems[no].bubianGrade > gameManager.twoPlayerGrade || (poems[no].style != PoemStyleEnum.绝句 && poems[no].juejuEquivalent == false));
+                    } while (!ok || poems[no].bubianGrade == 0 || poems[no].bubianGrade > gameManager.twoPlayerGrade || (poems[no].style != StyleEnum.绝句 && poems[no].juejuEquivalent == false));
 
                     currentPoemNo = no;
                     usedPoems.Add(no);
@@ -279,7 +279,7 @@ public class PlayerController
                 {
                     if (poems[i].level <= difficultyTestRange[1] && poems[i].level >= difficultyTestRange[0] && poems[i].yan==poems[gameManager.player[0].currentPoemNo].yan)
                     {
-                        if (poems[i].style == PoemStyleEnum.绝句 || poems[i].juejuEquivalent == true)
+                        if (poems[i].style == StyleEnum.绝句 || poems[i].juejuEquivalent == true)
                         {
                             bool flag = true;
                             for (int j = 0; j < gameManager.usedPoems.Count; j++)
@@ -317,7 +317,7 @@ public class PlayerController
                                 ok = false;
                             }
                         }
-                    } while (!ok || poems[no].level > difficultyTestRange[1] || poems[no].level < difficultyTestRange[0] || poems[no].yan != poems[gameManager.player[0].currentPoemNo].yan || (poems[no].style != PoemStyleEnum.绝句 && poems[no].juejuEquivalent == false));
+                    } while (!ok || poems[no].level > difficultyTestRange[1] || poems[no].level < difficultyTestRange[0] || poems[no].yan != poems[gameManager.player[0].currentPoemNo].yan || (poems[no].style != StyleEnum.绝句 && poems[no].juejuEquivalent == false));
 
                     currentPoemNo = no;
                     usedPoems.Add(no);
@@ -345,7 +345,7 @@ public class PlayerController
                 {
                     if (poems[i].bubianGrade != 0 && poems[i].bubianGrade <= gameManager.twoPlayerGrade && poems[i].yan == poems[gameManager.player[0].currentPoemNo].yan)
                     {
-                        if (poems[i].style == PoemStyleEnum.绝句 || poems[i].juejuEquivalent == true)
+                        if (poems[i].style == StyleEnum.绝句 || poems[i].juejuEquivalent == true)
                         {
                             bool flag = true;
                             for (int j = 0; j < gameManager.usedPoems.Count; j++)
@@ -383,7 +383,7 @@ public class PlayerController
                                 ok = false;
                             }
                         }
-                    } while (!ok || poems[no].bubianGrade == 0 || poems[no].bubianGrade > gameManager.twoPlayerGrade || poems[no].yan != poems[gameManager.player[0].currentPoemNo].yan || (poems[no].style != PoemStyleEnum.绝句 && poems[no].juejuEquivalent == false));
+                    } while (!ok || poems[no].bubianGrade == 0 || poems[no].bubianGrade > gameManager.twoPlayerGrade || poems[no].yan != poems[gameManager.player[0].currentPoemNo].yan || (poems[no].style != StyleEnum.绝句 && poems[no].juejuEquivalent == false));
 
                     currentPoemNo = no;
                     usedPoems.Add(no);
