@@ -22,6 +22,7 @@ public static class Commands
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return "";
         GameManager2 gm = GameObject.Find("Game Manager").GetComponent<GameManager2>();
+        Action input = null;
         switch (words[0])
         {
             case "click" when words.Length == 2: return Click(words[1]);
@@ -41,16 +42,16 @@ public static class Commands
                 };
                 if (dropdown == null || !dropdown.gameObject.activeInHierarchy) return "no dropdown " + words[1] + " is shown";
                 if (!int.TryParse(words[2], out int option) || option < 0 || option >= dropdown.options.Count) return "no option " + words[2];
-                dropdown.value = option;
+                input = () => dropdown.value = option;
                 break;
             case "sound" when words.Length == 2 && (words[1] == "on" || words[1] == "off"):
                 if (!gm.soundToggle.gameObject.activeInHierarchy) return "the sound toggle is not shown";
-                gm.soundToggle.isOn = words[1] == "on";
+                input = () => gm.soundToggle.isOn = words[1] == "on";
                 break;
             case "slide" when words.Length == 2:
                 if (!gm.poemSlider.gameObject.activeInHierarchy) return "the slider is not shown";
                 if (!int.TryParse(words[1], out int value)) return "not a number: " + words[1];
-                gm.poemSlider.value = value;
+                input = () => gm.poemSlider.value = value;
                 break;
             case "wait" when words.Length == 2:
                 if (!float.TryParse(words[1], out float seconds) || seconds < 0) return "not a number of seconds: " + words[1];
@@ -59,7 +60,7 @@ public static class Commands
             case "look" when words.Length == 1: return Look(gm);
             default: return "unknown command; " + Help;
         }
-        Engine.Frame();
+        Engine.Frame(input);
         return "";
     }
 
@@ -70,9 +71,11 @@ public static class Commands
                               .FirstOrDefault(b => b != null && b.buttonNumber.ToString() == name);
         if (button == null) return "button " + name + " is not shown";
         Engine.Press();
-        button.OnPointerDown(new PointerEventData());
-        button.OnPointerUp(new PointerEventData());
-        Engine.Frame();
+        Engine.Frame(() =>
+        {
+            button.OnPointerDown(new PointerEventData());
+            button.OnPointerUp(new PointerEventData());
+        });
         return "";
     }
 
@@ -87,12 +90,14 @@ public static class Commands
         CubeController2 cube = cubes[c].GetComponent<CubeController2>();
         if (cube.isFixed) return "cube " + c + " is not loose";
         Camera cam = Camera.main;
-        PointerEventData pointer = new PointerEventData { position = cam.WorldToScreenPoint(cubes[c].transform.position) };
-        cube.OnPointerDown(pointer);
-        pointer.position = cam.WorldToScreenPoint(tapes[t].transform.position);
-        cube.OnDrag(pointer);
-        cube.OnPointerUp(pointer);
-        Engine.Frame();
+        Engine.Frame(() =>
+        {
+            PointerEventData pointer = new PointerEventData { position = cam.WorldToScreenPoint(cubes[c].transform.position) };
+            cube.OnPointerDown(pointer);
+            pointer.position = cam.WorldToScreenPoint(tapes[t].transform.position);
+            cube.OnDrag(pointer);
+            cube.OnPointerUp(pointer);
+        });
         return "";
     }
 

@@ -94,7 +94,7 @@ public static class Scene
         GameObject cameraObject = Make("Main Camera");
         cameraObject.transform.position = new Vector3(0, 100, 0);
         cameraObject.transform.rotation = Quaternion.Euler(90, -90, 0);
-        cameraObject.AddComponent<Camera>().fieldOfView = 40;
+        cameraObject.AddComponent<Camera>().fieldOfView = 80;
         GameObject[] walls = new GameObject[4];
         string[] wallNames = { "Top Wall", "Bottom Wall", "Left Wall", "Right Wall" };
         for (int i = 0; i < 4; i++)
@@ -210,6 +210,7 @@ public static class Scene
             gm.finalTime[side] = Label("finalTime" + side, gm.win[side], true);
             gm.finishTime[side] = Label("finishTime" + side, gm.finish[side], true);
             gm.scoreObject[side] = Label("score" + side, canvas);
+            gm.scoreObject[side].GetComponent<TextMeshProUGUI>().text = "0";
             gm.floorPoemInfo[side] = Ui("floorPoemInfo" + side, canvas);
             gm.floorPoemInfo[side].AddComponent<TextMeshPro>();
             gm.controllButtonsCanvas[side] = Ui("controllButtonsCanvas" + side, canvas);

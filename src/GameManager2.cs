@@ -1471,8 +1471,8 @@ public class GameManager2 : MonoBehaviour
     /// </summary>
     string TimeString(float time)
     {
-        int min = (int)Mathf.Floor(time / 60);
-        int sec = Mathf.RoundToInt(time % 60);
+        int min = (int)Mathf.Floor(Mathf.RoundToInt(time) / 60);
+        int sec = Mathf.RoundToInt(time) % 60;
 
         string minStr;
         string secStr;

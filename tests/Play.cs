@@ -33,6 +33,14 @@ public class Play
 
     public string Look => Commands.Run("look");
 
+    /// <summary>Runs the commands, then frames until the floor's cubes have all fallen.</summary>
+    public void Spawn(params string[] commands)
+    {
+        Do(commands);
+        for (int frame = 0; frame < 600 && !floor.spawnFinished; frame++) Engine.Frame();
+        Assert.True(floor.spawnFinished);
+    }
+
     public bool Shown(string name) => Engine.Objects.Any(g => g.name == name && g.activeInHierarchy);
 
     public string Text(GameObject g) => g.GetComponent<TMPro.TMP_Text>().text;
@@ -54,6 +62,7 @@ public class Play
         {
             var (c, t) = Move(side, true);
             Assert.Equal("", Do($"drag {c} {t}"));
+            Assert.True(floor.textCubes[0].Concat(floor.textCubes[1]).ElementAt(c).GetComponent<CubeController2>().isFixed, "not placed");
         }
     }
 }

@@ -62,8 +62,11 @@ namespace UnityEngine
             tapCount = taps;
         }
 
-        /// <summary>One frame: Start, Update, coroutines, destroys, then a pending scene load.</summary>
-        public static void Frame()
+        /// <summary>
+        /// One frame: Start, then the host's input (taps and drags, as Unity's event system hands
+        /// them on), Update, coroutines, destroys, then a pending scene load.
+        /// </summary>
+        public static void Frame(Action input = null)
         {
             frame++;
             foreach (MonoBehaviour b in Behaviours().ToList())
@@ -74,6 +77,7 @@ namespace UnityEngine
                     Call(b, "Start");
                 }
             }
+            input?.Invoke();
             foreach (MonoBehaviour b in Behaviours().ToList())
             {
                 if (b.started && IsLive(b)) Call(b, "Update");
