@@ -11,13 +11,12 @@ public class Play
 {
     public readonly string data = Path.Combine(Path.GetTempPath(), "poem-geese-test-" + Guid.NewGuid());
 
-    public Play(bool testing = false, bool cheating = false, bool tutorialOff = true)
+    /// <summary>settings: the save file's bytes (sound, two-player grade, tutorialOff), or none at all.</summary>
+    public Play(bool testing = false, bool cheating = false, bool tutorialOff = true, byte[] settings = null)
     {
-        if (tutorialOff)
-        {
-            Directory.CreateDirectory(data);
-            File.WriteAllBytes(Path.Combine(data, "settings"), new byte[] { 1, 0, 0, 0, 0, 1 });
-        }
+        Directory.CreateDirectory(data);
+        settings ??= tutorialOff ? new byte[] { 1, 0, 0, 0, 0, 1 } : new byte[0];
+        if (settings.Length > 0) File.WriteAllBytes(Path.Combine(data, "settings"), settings);
         Scene.Start(data, testing, cheating);
     }
 
