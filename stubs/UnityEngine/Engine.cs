@@ -201,8 +201,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1536;
-        public static int height { get; set; } = 2048;
+        public static int width => 1536;
+        public static int height => 2048;
     }
 
     public static class Debug

@@ -22,14 +22,10 @@ namespace UnityEngine
         public static void Destroy(Object obj) => Destroy(obj, 0f);
 
         /// <summary>Removes the object at the end of the frame in which the delay has passed.</summary>
-        public static void Destroy(Object obj, float seconds)
-        {
-            if (obj is GameObject g) Engine.DestroyLater(g, Time.time + seconds);
-            else if (obj is Component c) Engine.DestroyLater(c.gameObject, Time.time + seconds);
-        }
+        public static void Destroy(Object obj, float seconds) => Engine.DestroyLater((GameObject)obj, Time.time + seconds);
     }
 
-    public enum Space { World, Self }
+    public enum Space { World }
 
     public class GameObject : Object
     {
@@ -80,8 +76,7 @@ namespace UnityEngine
                 t.children.AddRange(old.children);
                 foreach (Transform child in old.children) child.parentTransform = t;
                 t.parentTransform = old.parentTransform;
-                old.parentTransform?.children.Remove(old);
-                old.parentTransform?.children.Add(t);
+                if (t.parentTransform != null) t.parentTransform.children[t.parentTransform.children.IndexOf(old)] = t;
                 components[0] = t;
             }
             else components.Add(component);
@@ -105,7 +100,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
 
         internal virtual Component CopyFor(GameObject owner)
         {
@@ -169,11 +163,7 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
-        public Transform parent
-        {
-            get => parentTransform;
-            set => SetParent(value);
-        }
+        public Transform parent => parentTransform;
 
         public void SetParent(Transform newParent)
         {

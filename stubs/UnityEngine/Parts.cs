@@ -40,7 +40,7 @@ namespace UnityEngine
         public static float volume = 1f;
     }
 
-    public enum ForceMode { Force, Impulse }
+    public enum ForceMode { Impulse }
 
     /// <summary>No physics: forces are kept, summed, and move nothing.</summary>
     public class Rigidbody : Component
