@@ -171,7 +171,7 @@ public static class Scene
         gm.gameTitleCubes = new GameObject[6];
         for (int i = 0; i < 6; i++)
         {
-            gm.gameTitleCubes[i] = Make("Title Cube " + i, gm.gameTitle);
+            gm.gameTitleCubes[i] = Make("gameTitleCubes" + i, gm.gameTitle);
             gm.gameTitleCubes[i].AddComponent<CubeControllerGameTitle>();
             gm.gameTitleCubes[i].AddComponent<Rigidbody>().isKinematic = true;
         }
@@ -180,8 +180,10 @@ public static class Scene
         gm.startButton[0].AddComponent<RawImage>();
         Press(ButtonEnum.settings, canvas);
         gm.eLingTitle = Label("eLingTitle", canvas, true);
+        gm.eLingTitle.GetComponent<TextMeshProUGUI>().text = "鹅龄";
         gm.eLing = Label("eLing", canvas, true);
         gm.eJiTitle = Label("eJiTitle", canvas, true);
+        gm.eJiTitle.GetComponent<TextMeshProUGUI>().text = "鹅级";
         gm.eJi = Label("eJi", canvas, true);
         gm.recordTimeTitle = Label("recordTimeTitle", canvas);
         gm.recordTime = Label("recordTime", canvas);
@@ -209,7 +211,7 @@ public static class Scene
             gm.finishPoemInfo[side] = Label("finishPoemInfo" + side, gm.finish[side], true);
             gm.finalTime[side] = Label("finalTime" + side, gm.win[side], true);
             gm.finishTime[side] = Label("finishTime" + side, gm.finish[side], true);
-            gm.scoreObject[side] = Label("score" + side, canvas);
+            gm.scoreObject[side] = Label("scoreObject" + side, canvas);
             gm.scoreObject[side].GetComponent<TextMeshProUGUI>().text = "0";
             gm.floorPoemInfo[side] = Ui("floorPoemInfo" + side, canvas);
             gm.floorPoemInfo[side].AddComponent<TextMeshPro>();
@@ -227,11 +229,11 @@ public static class Scene
         gm.gradeGeese = new GameObject[12];
         for (int i = 0; i < 12; i++)
         {
-            gm.gradeGeese[i] = Ui("gradeGoose" + i, canvas);
+            gm.gradeGeese[i] = Ui("gradeGeese" + i, canvas);
         }
 
         gm.poemTitleSingleCanvas = Ui("poemTitleSingleCanvas", canvas);
-        gm.poemTitleSingleObject = Ui("poemTitleSingle", gm.poemTitleSingleCanvas, true);
+        gm.poemTitleSingleObject = Ui("poemTitleSingleObject", gm.poemTitleSingleCanvas, true);
         gm.poemTitleSingleObject.AddComponent<TextMeshPro>();
         gm.addOil = Ui("addOil", canvas);
 
@@ -247,9 +249,9 @@ public static class Scene
         gm.p0SkipButton = Press(ButtonEnum.skip0, canvas, false);
 
         gm.challengeScoreCanvas = Ui("challengeScoreCanvas", canvas);
-        gm.challengeScoreObject = Label("challengeScore", gm.challengeScoreCanvas, true);
+        gm.challengeScoreObject = Label("challengeScoreObject", gm.challengeScoreCanvas, true);
         gm.challengeWinCanvas = Ui("challengeWinCanvas", canvas);
-        gm.challengeNameObject = Label("challengeName", gm.challengeWinCanvas, true);
+        gm.challengeNameObject = Label("challengeNameObject", gm.challengeWinCanvas, true);
 
         gm.pausePanel = Ui("pausePanel", canvas);
         gm.topPausePanel = Ui("topPausePanel", canvas);
@@ -270,10 +272,9 @@ public static class Scene
 
         gm.challengeCanvas = Ui("challengeCanvas", canvas);
         gm.challengeDropdowns = new TMP_Dropdown[3];
-        string[] dropdownNames = { "gradeDropdown", "shiDropdown", "dynastyDropdown" };
-        for (int i = 0; i < 3; i++)
+                for (int i = 0; i < 3; i++)
         {
-            gm.challengeDropdowns[i] = Ui(dropdownNames[i], gm.challengeCanvas, true).AddComponent<TMP_Dropdown>();
+            gm.challengeDropdowns[i] = Ui("challengeDropdowns" + i, gm.challengeCanvas, true).AddComponent<TMP_Dropdown>();
         }
         gm.challengeDropdowns[0].onValueChanged.AddListener(gm.NewGradeGame);
         gm.challengeDropdowns[1].onValueChanged.AddListener(gm.NewShiGame);
