@@ -64,7 +64,8 @@ namespace UnityEngine
 
         /// <summary>
         /// One frame: Start, then the host's input (taps and drags, as Unity's event system hands
-        /// them on), Update, coroutines, destroys, then a pending scene load.
+        /// them on; an exception there is logged, as Unity's is), Update, coroutines, destroys,
+        /// then a pending scene load.
         /// </summary>
         public static void Frame(Action input = null)
         {
@@ -77,7 +78,14 @@ namespace UnityEngine
                     Call(b, "Start");
                 }
             }
-            input?.Invoke();
+            try
+            {
+                input?.Invoke();
+            }
+            catch (Exception e)
+            {
+                Debug.Log(e);
+            }
             foreach (MonoBehaviour b in Behaviours().ToList())
             {
                 if (b.started && IsLive(b)) Call(b, "Update");
