@@ -15,7 +15,6 @@ public class CubeController2 : MonoBehaviour, IPointerDownHandler, IDragHandler,
     public bool isSolvedCube;
     public bool doNotDrag;
     public bool isShining;
-    public bool isDragging;
     // -1 means not on a tape yet, as in TapeController.
     public int tapeNumber = -1;
     public int sentenceNumber = -1;
@@ -27,6 +26,7 @@ public class CubeController2 : MonoBehaviour, IPointerDownHandler, IDragHandler,
     GameManager2 gameManager;
     FloorManager2 floorManager;
     AudioManager audioManager;
+    bool isDragging;
     IEnumerator slowMove;
     IEnumerator shine;
     Vector3 originalScale;
