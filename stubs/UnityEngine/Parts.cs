@@ -1,4 +1,5 @@
 // Stand-in for Unity, not Unity's code: sound, bodies, renderers and colliders, kept as plain state.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -37,7 +38,14 @@ namespace UnityEngine
 
     public static class AudioListener
     {
-        public static float volume = 1f;
+        static float level = 1f;
+
+        /// <summary>Kept between 0 and 1.</summary>
+        public static float volume
+        {
+            get => level;
+            set => level = Math.Clamp(value, 0f, 1f);
+        }
     }
 
     public enum ForceMode { Impulse }
