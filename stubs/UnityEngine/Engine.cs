@@ -24,7 +24,7 @@ namespace UnityEngine
         internal static string pendingScene;
 
         /// <summary>The objects of the scene, in the order they were created.</summary>
-        public static IEnumerable<GameObject> Objects => objects.Where(g => !g.isDestroyed);
+        public static IEnumerable<GameObject> Objects => objects;
 
         internal static void Add(GameObject g) => objects.Add(g);
 
@@ -38,9 +38,7 @@ namespace UnityEngine
         /// <summary>Starts afresh at time 0 and builds the scene; SceneManager.LoadScene builds it again.</summary>
         public static void Start(string name, Action builder)
         {
-            objects.Clear();
-            routines.Clear();
-            destroys.Clear();
+            ClearScene();
             keysDown.Clear();
             mouseDown = false;
             tapCount = 0;
@@ -109,14 +107,20 @@ namespace UnityEngine
             tapCount = 0;
             if (pendingScene != null)
             {
-                foreach (GameObject g in objects) g.isDestroyed = true;
-                objects.Clear();
-                routines.Clear();
-                destroys.Clear();
+                ClearScene();
                 sceneName = pendingScene;
                 pendingScene = null;
                 buildScene();
             }
+        }
+
+        /// <summary>Every scene object goes, with its routines and pending destroys.</summary>
+        static void ClearScene()
+        {
+            foreach (GameObject g in objects) g.isDestroyed = true;
+            objects.Clear();
+            routines.Clear();
+            destroys.Clear();
         }
 
         /// <summary>Runs frames until the given seconds of game time have passed.</summary>
