@@ -181,7 +181,7 @@ public static class Program
 {
     public static void Main(string[] args)
     {
-        string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "poem-geese");
+        string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "poem-geese");
         bool testing = args.Contains("--testing"), cheating = args.Contains("--cheat");
         int dataIndex = Array.IndexOf(args, "--data");
         if (dataIndex >= 0 && dataIndex + 1 < args.Length) data = args[dataIndex + 1];

@@ -771,8 +771,8 @@ public class GameManager2 : MonoBehaviour
 
             pausePanel.SetActive(false);
 
-            // Accumulates all paused time. FinishGame subtracts this total from each player's
-            // elapsed time.
+            // Accumulates the round's paused time (StartGame resets it). FinishGame subtracts this
+            // total from each player's elapsed time.
             pauseTimeTotal += Time.time - pauseTimePoint;
 
             continueEndButtonsCanvas.SetActive(false);
@@ -790,7 +790,7 @@ public class GameManager2 : MonoBehaviour
 
     /// <summary>
     /// Called when a player completes a poem. Elapsed time is measured from the player's own start
-    /// time minus all paused time.
+    /// time minus the round's paused time.
     /// </summary>
     public void FinishGame(int side)
     {

@@ -746,6 +746,7 @@ public class PlayerController
         // This writes into a shared array by side, so side must be a valid index there even in
         // single play.
         gameManager.slowMoveCount[side] = 0;
+        gameManager.pauseTimeTotal = 0;
         timeRecorded = false;
     }
 

@@ -116,6 +116,10 @@ public class JobTests
         play.Place(0);
         play.Do("wait 1");
         Assert.InRange(play.gm.player[0].gameTime, 2f, 10f);
+        play.Spawn("click continue0");
+        play.Place(0);
+        play.Do("wait 1");
+        Assert.InRange(play.gm.player[0].gameTime, 2f, 10f);
     }
 
     [Fact]
