@@ -15,6 +15,8 @@ public class AudioManager : MonoBehaviour
     public AudioClip buttonUp;
     private AudioSource audioPlayer;
     public bool SoundOn;
+    // The running fade, stopped when another starts so that two fades never run together.
+    private IEnumerator fade;
     private void Start()
     {
         audioPlayer = GetComponent<AudioSource>();
@@ -57,14 +59,15 @@ public class AudioManager : MonoBehaviour
 
     public void AudioSwitch(bool audioSwitch)
     {
+        if (fade != null) StopCoroutine(fade);
         if (audioSwitch)
         {
-            StartCoroutine(Fade(0, .3f, true));
+            StartCoroutine(fade = Fade(0, .3f, true));
             SoundOn = true;
         }
         else
         {
-            StartCoroutine(Fade(1, .5f, true));
+            StartCoroutine(fade = Fade(1, .5f, true));
             SoundOn = false;
         }
     }

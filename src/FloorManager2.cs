@@ -344,9 +344,7 @@ public class FloorManager2 : MonoBehaviour
                     {
                         tape.GetComponent<MeshRenderer>().forceRenderingOff = true;
                         tape.GetComponent<BoxCollider>().enabled = false;
-                        // x is kept from the cube's current position while z and height snap to
-                        // its tape, so a sentence that is already placed lines up across the tape.
-                        position = new Vector3(cube.transform.position.x, cubeController.tapedHeight, tape.transform.position.z);
+                        position = new Vector3(tape.transform.position.x, cubeController.tapedHeight, tape.transform.position.z);
                         cubeController.SlowMoveTo(position);
                         break;
                     }

@@ -382,7 +382,8 @@ public class GameManager2 : MonoBehaviour
             player[1].Help();
         }//help right
 
-        if (Input.GetKeyDown(KeyCode.P))
+        // P pauses only during a round.
+        if (Input.GetKeyDown(KeyCode.P) && gameIsActive)
         {
             PauseGame(0);
         }
@@ -719,13 +720,13 @@ public class GameManager2 : MonoBehaviour
 
     /// <summary>
     /// side is not used here; one pause covers both players. The pause start time is kept so
-    /// ContinueGame can add the paused span to pauseTimeTotal.
+    /// ContinueGame can add the paused span to pauseTimeTotal; a second pause keeps the first's.
     /// </summary>
     public void PauseGame(int side)
     {
         // PAUSE
         pausePanel.SetActive(true);
-        pauseTimePoint = Time.time;
+        if (!gameIsPaused) pauseTimePoint = Time.time;
         gameIsPaused = true;
 
         if (!isSingle)

@@ -107,11 +107,12 @@ public class PlayerController
             if (gameManager.twoPlayerGrade == 0)
             {
                 // The scan proves at least one matching unused poem exists before the random loop
-                // below, which would otherwise never end.
+                // below, which would otherwise never end; it applies the loop's five-character
+                // filter for the first two games too.
                 bool found = false;
                 for (int i = 0; i < poems.Count; i++)
                 {
-                    if (poems[i].level <= difficultyTestRange[1] && poems[i].level >= difficultyTestRange[0])
+                    if (poems[i].level <= difficultyTestRange[1] && poems[i].level >= difficultyTestRange[0] && (gameManager.gameCount >= 2 || poems[i].yan == YanEnum.五))
                     {
                         if (poems[i].style == StyleEnum.绝句 || poems[i].juejuEquivalent == true)
                         {
@@ -155,9 +156,7 @@ public class PlayerController
                             }
                         }
 
-                        // In the first two games only five-character poems are accepted, a filter
-                        // the existence scan above does not apply; if every unused match is of
-                        // another yan, this loop never ends.
+                        // In the first two games only five-character poems are accepted.
                         if (gameManager.gameCount < 2)
                         {
                             if (poems[no].yan != YanEnum.五)
@@ -198,7 +197,7 @@ public class PlayerController
                 bool found = false;
                 for (int i = 0; i < poems.Count; i++)
                 {
-                    if (poems[i].bubianGrade <= gameManager.twoPlayerGrade && poems[i].bubianGrade != 0)
+                    if (poems[i].bubianGrade <= gameManager.twoPlayerGrade && poems[i].bubianGrade != 0 && (gameManager.gameCount >= 2 || poems[i].yan == YanEnum.五))
                     {
                         if (poems[i].style == StyleEnum.绝句 || poems[i].juejuEquivalent == true)
                         {
@@ -468,9 +467,10 @@ public class PlayerController
                 else
                 {
                     // Only used poems missing from clearedPoems are freed, so cleared poems stay
-                    // excluded; once every eligible poem is cleared, nothing is freed and the
-                    // recursion never ends.
+                    // excluded; once every eligible poem is cleared, nothing is freed that way and
+                    // cleared poems are reused too.
                     Debug.Log("Not enough poems, i'll reuse unfinished poems.");
+                    int usedCount = gameManager.usedPoems.Count;
                     for (int i = gameManager.usedPoems.Count - 1; i >= 0; i--)
                     {
                         bool cleared = false;
@@ -485,6 +485,10 @@ public class PlayerController
                         {
                             gameManager.usedPoems.RemoveAt(i);
                         }
+                    }
+                    if (gameManager.usedPoems.Count == usedCount)
+                    {
+                        gameManager.usedPoems.Clear();
                     }
 
                     return SelectNextPoem(side);

@@ -33,6 +33,7 @@ public class TapeController : MonoBehaviour
     /// </summary>
     public float originalScaleX;
     public float originalScaleZ; //原始的xz方向scale
+    IEnumerator shine;
     void Start()
     {
         foundMatchInShowSentence = false;
@@ -47,13 +48,11 @@ public class TapeController : MonoBehaviour
     public void StartShining()
     {
         isShining = true;
-        StartCoroutine(Shine());
+        StartCoroutine(shine = Shine());
     }
     public void StopShining()
     {
-        // Shine() here creates a new enumerator, so this stops nothing; the running loop ends only
-        // because isShining becomes false, after its current wait.
-        StopCoroutine(Shine());
+        StopCoroutine(shine);
         isShining = false;
         tapeRenderer.material.color = originalColor;
         transform.localScale = new Vector3(originalScaleX, transform.localScale.y, originalScaleZ);

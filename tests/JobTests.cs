@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -176,6 +177,18 @@ public class JobTests
         play = new Play();
         play.Spawn("click settings", "pick twoPlayer 1", "click backFromSettings", "click startDouble");
         Assert.All(play.gm.player, p => Assert.Equal(1, play.gm.poems[p.currentPoemNo].bubianGrade));
+
+        // In the first two games side 0 takes only five-character poems: with every unused one
+        // of the grade (or level 0) of another length, the used ones are drawn again.
+        var poems = play.gm.poems;
+        foreach (int grade in new[] { 1, 0 })
+        {
+            play.gm.twoPlayerGrade = grade;
+            play.gm.usedPoems.AddRange(Enumerable.Range(0, poems.Count).Where(i => poems[i].yan == YanEnum.五 && (grade == 0 ? poems[i].level == 0 : poems[i].bubianGrade == 1)));
+            var pick = Task.Run(() => play.gm.player[0].SelectNextPoem(0));
+            Assert.True(pick.Wait(5000), "no poem drawn");
+            Assert.Equal(YanEnum.五, poems[pick.Result].yan);
+        }
     }
 
     [Fact]
@@ -194,6 +207,8 @@ public class JobTests
         play.Spawn("click continue0");
         play.Do("key S", "wait 2");
         Assert.True(play.Shown("challengeWinCanvas"));
+        // Every poem of the challenge is cleared: drawing another reuses a cleared one.
+        Assert.True(play.gm.player[0].AvailableForChallenge(play.gm.player[0].SelectNextPoem(-1)));
         Assert.Equal("诗经", play.Text(play.gm.challengeNameObject));
 
         play.Do("click end0", "click confirm0", "wait 0.1");
