@@ -76,7 +76,6 @@ public class FloorManager2 : MonoBehaviour
 
         };
         Vector3 cornerPosition;
-        cornerPosition = new Vector3();
         // The wall positions come from the screen's edges projected onto the floor plane. The
         // depth passed is the camera height, so each point lands at ground level under the camera.
         // y is then forced to 50.
@@ -993,9 +992,9 @@ public class FloorManager2 : MonoBehaviour
         // ≈ 0.07 s.
         float wait1stHalf;
         if(currentPoem[0].text.Length > 32)
-            wait1stHalf = 4f / (float)currentPoem[0].text.Length;     
+            wait1stHalf = 4f / currentPoem[0].text.Length;     
         else
-            wait1stHalf = 2.5f / (float)currentPoem[0].text.Length;
+            wait1stHalf = 2.5f / currentPoem[0].text.Length;
 
         for (int i = 0; i < currentPoem[0].text.Length - numberOfSentences[0]; i++)
         {

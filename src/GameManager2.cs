@@ -1472,7 +1472,7 @@ public class GameManager2 : MonoBehaviour
     /// </summary>
     string TimeString(float time)
     {
-        int min = (int)Mathf.Floor(Mathf.RoundToInt(time) / 60);
+        int min = Mathf.RoundToInt(time) / 60;
         int sec = Mathf.RoundToInt(time) % 60;
 
         string minStr;

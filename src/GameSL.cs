@@ -423,7 +423,7 @@ public class GameSL : MonoBehaviour
     /// </summary>
     int CurrentPercentage()
     {
-        float percent = ((float)currentChallengeScore / (float)currentTotalOfChallenge) * 100f;
+        float percent = ((float)currentChallengeScore / currentTotalOfChallenge) * 100f;
         if (percent >= 1)
         {
             return (int)percent;

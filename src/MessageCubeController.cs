@@ -14,7 +14,6 @@ public class MessageCubeController : MonoBehaviour
     {
         // The position is captured once, so moving the object later does not move the centre it
         // floats around.
-        originalPosition = new Vector3();
         originalPosition = transform.position;
         // Clearing isFloating ends the coroutine at its next step, and the object stays where it
         // was.
