@@ -88,11 +88,11 @@ public class GameManager2 : MonoBehaviour
         public float timeRecord;
         public long time;
 
-        public ClearedPoem(int p, float r, long t)
+        public ClearedPoem(int poemNo, float timeRecord, long time)
         {
-            poemNo = p;
-            timeRecord = r;
-            time = t;
+            this.poemNo = poemNo;
+            this.timeRecord = timeRecord;
+            this.time = time;
         }
     }
 
@@ -319,13 +319,13 @@ public class GameManager2 : MonoBehaviour
             sliderCanvas.SetActive(true);
             poemSlider.enabled = true;
             poemSlider.minValue = 0;
-            int[] t = new int[4];
+            int[] scoreLevel = new int[4];
             // Level counts 1 and 2 share the second band, the same grouping EJi uses.
-            t[0] = poemController.levelCount[0] * lvlScore[0];
-            t[1] = poemController.levelCount[1] * lvlScore[1] + poemController.levelCount[2] * lvlScore[2];
-            t[2] = poemController.levelCount[3] * lvlScore[3];
-            t[3] = poemController.levelCount[4] * lvlScore[4];
-            poemSlider.maxValue = t[0] + t[1] + t[2] + t[3];
+            scoreLevel[0] = poemController.levelCount[0] * lvlScore[0];
+            scoreLevel[1] = poemController.levelCount[1] * lvlScore[1] + poemController.levelCount[2] * lvlScore[2];
+            scoreLevel[2] = poemController.levelCount[3] * lvlScore[3];
+            scoreLevel[3] = poemController.levelCount[4] * lvlScore[4];
+            poemSlider.maxValue = scoreLevel[0] + scoreLevel[1] + scoreLevel[2] + scoreLevel[3];
         }
     }
     // Update is called once per frame
@@ -916,19 +916,20 @@ public class GameManager2 : MonoBehaviour
 
                 hasWinner = true;
 
-                // r > 0 means player 0 used more help. Example: helps 3 and 1 give r = 2, so
-                // player 0 gets 2 × 9 = 18 s added. When r < 0, subtracting penaltyConst × r adds
-                // the same positive amount to player 1.
-                int r = player[0].wordHelped - player[1].wordHelped;
-                if (r > 0)
+                // helpDifference > 0 means player 0 used more help. Example: helps 3 and 1 give
+                // helpDifference = 2, so player 0 gets 2 × 9 = 18 s added. When helpDifference < 0,
+                // subtracting penaltyConst × helpDifference adds the same positive amount to
+                // player 1.
+                int helpDifference = player[0].wordHelped - player[1].wordHelped;
+                if (helpDifference > 0)
                 {
-                    player[0].gameTime += penaltyConst * r;
-                    finishTimeText[0].text += "+" + penaltyConst * r; //加时效果
+                    player[0].gameTime += penaltyConst * helpDifference;
+                    finishTimeText[0].text += "+" + penaltyConst * helpDifference; //加时效果
                 }
-                if (r < 0)
+                if (helpDifference < 0)
                 {
-                    player[1].gameTime -= penaltyConst * r;
-                    finishTimeText[1].text += "+" + -penaltyConst * r; //加时效果
+                    player[1].gameTime -= penaltyConst * helpDifference;
+                    finishTimeText[1].text += "+" + -penaltyConst * helpDifference; //加时效果
                 }
 
                 finalTimeText[0].text = TimeString(player[0].gameTime); ; //底层显示时间
@@ -1352,12 +1353,12 @@ public class GameManager2 : MonoBehaviour
     /// Geese slots 0–5 belong to side 0 and 6–11 to side 1. One goose is shown per bubianGrade, so
     /// the grade must be at most 6.
     /// </summary>
-    public void SetControllButtonsAndGradeGeese(int side, bool flag)
+    public void SetControllButtonsAndGradeGeese(int side, bool show)
     {
-        controllButtonsCanvas[side].SetActive(flag);
+        controllButtonsCanvas[side].SetActive(show);
         // Reads the current poem even when hiding, so currentPoemNo must already be a valid index.
         int grade = poems[player[side].currentPoemNo].bubianGrade;
-        if (flag == true)
+        if (show == true)
         {
             if (side == 0)
             {
@@ -1374,7 +1375,7 @@ public class GameManager2 : MonoBehaviour
                 }
             }
         }
-        if (flag == false)
+        if (show == false)
         {
             if (side == 0)
             {

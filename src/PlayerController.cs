@@ -116,16 +116,16 @@ public class PlayerController
                     {
                         if (poems[i].style == StyleEnum.绝句 || poems[i].juejuEquivalent == true)
                         {
-                            bool flag = true;
+                            bool unused = true;
                             for (int j = 0; j < gameManager.usedPoems.Count; j++)
                             {
                                 if (i == gameManager.usedPoems[j])
                                 {
-                                    flag = false;
+                                    unused = false;
                                 }
                             }
 
-                            if (flag == true)
+                            if (unused == true)
                             {
                                 found = true;
                                 break;
@@ -201,16 +201,16 @@ public class PlayerController
                     {
                         if (poems[i].style == StyleEnum.绝句 || poems[i].juejuEquivalent == true)
                         {
-                            bool flag = true;
+                            bool unused = true;
                             for (int j = 0; j < gameManager.usedPoems.Count; j++)
                             {
                                 if (i == gameManager.usedPoems[j])
                                 {
-                                    flag = false;
+                                    unused = false;
                                 }
                             }
 
-                            if (flag == true)
+                            if (unused == true)
                             {
                                 found = true;
                                 break;
@@ -280,16 +280,16 @@ public class PlayerController
                     {
                         if (poems[i].style == StyleEnum.绝句 || poems[i].juejuEquivalent == true)
                         {
-                            bool flag = true;
+                            bool unused = true;
                             for (int j = 0; j < gameManager.usedPoems.Count; j++)
                             {
                                 if (i == gameManager.usedPoems[j])
                                 {
-                                    flag = false;
+                                    unused = false;
                                 }
                             }
 
-                            if (flag == true)
+                            if (unused == true)
                             {
                                 found = true;
                                 break;
@@ -346,16 +346,16 @@ public class PlayerController
                     {
                         if (poems[i].style == StyleEnum.绝句 || poems[i].juejuEquivalent == true)
                         {
-                            bool flag = true;
+                            bool unused = true;
                             for (int j = 0; j < gameManager.usedPoems.Count; j++)
                             {
                                 if (i == gameManager.usedPoems[j])
                                 {
-                                    flag = false;
+                                    unused = false;
                                 }
                             }
 
-                            if (flag == true)
+                            if (unused == true)
                             {
                                 found = true;
                                 break;
@@ -422,16 +422,16 @@ public class PlayerController
                     // draw loop and its exit condition all share one rule.
                     if (AvailableForChallenge(i))//一种挑战类型，添加用户可选择的玩法
                     {
-                        bool flag = true;
+                        bool unused = true;
                         for (int j = 0; j < gameManager.usedPoems.Count; j++)
                         {
                             if (i == gameManager.usedPoems[j])
                             {
-                                flag = false;
+                                unused = false;
                             }
                         }
 
-                        if (flag == true)
+                        if (unused == true)
                         {
                             found = true;
                             break;
@@ -501,16 +501,16 @@ public class PlayerController
                 {
                     if (poems[i].level <= difficultyTestRange[1] && poems[i].level >= difficultyTestRange[0])
                     {
-                        bool flag = true;
+                        bool unused = true;
                         for (int j = 0; j < gameManager.usedPoems.Count; j++)
                         {
                             if (i == gameManager.usedPoems[j])
                             {
-                                flag = false;
+                                unused = false;
                             }
                         }
 
-                        if (flag == true)
+                        if (unused == true)
                         {
                             found = true;
                             break;
@@ -804,11 +804,11 @@ public class PlayerController
     }
 
     /// <summary>
-    /// found is true when no score for this poem exists yet, so a new record is added.
+    /// newPoem stays true when no score for this poem exists yet, so a new record is added.
     /// </summary>
     public void UpdateScore()
     {
-        bool found = true;
+        bool newPoem = true;
         foreach (Score s in scores)
         {
             if (s.poemNo == currentPoemNo)
@@ -828,12 +828,12 @@ public class PlayerController
                     }
                 }
 
-                found = false;
+                newPoem = false;
                 break;
             }
         }
 
-        if (found)
+        if (newPoem)
         {
             // A new Score starts with timesPlayed set to 1 and takes this round's time and rate as
             // its bests.
